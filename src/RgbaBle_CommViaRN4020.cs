@@ -216,7 +216,7 @@ namespace RgbaColorMixingDesktop
                         if (readBuffer[parsePos++] == ',')
                             break;
                     } while (true);
-                    if ((parsePos - 16) > 15)
+                    if ((parsePos - 16) > 0)
                         bd.name = readBuffer.Substring(15, (parsePos - 16));
                     else
                         bd.name = null;

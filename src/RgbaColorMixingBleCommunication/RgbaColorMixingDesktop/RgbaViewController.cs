@@ -125,6 +125,8 @@ namespace RgbaColorMixingDesktop
                 if (rgbaBleCommunication == null || !rgbaBleCommunication.HasPeripheral() || !rgbaBleCommunication.IsPeripheralEnabled())
                 {
                     rgbaBleCommunication = new RgbaBleCommViaRN4020();
+                    rgbaBleCommunication.searchResults += new SearchResult(rgbaBleCommunication_searchResults);
+                    rgbaBleCommunication.connectionState += new ConnectionStateChanged(rgbaBleCommunication_connectionState);
                 }
                 if (rgbaBleCommunication != null && rgbaBleCommunication.HasPeripheral() && rgbaBleCommunication.IsPeripheralEnabled())
                 {
