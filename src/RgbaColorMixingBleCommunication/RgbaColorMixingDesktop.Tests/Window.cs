@@ -85,15 +85,34 @@ namespace RgbaColorMixingDesktop.Tests
         {
             object target = this.Field<object>(control);
             target.GetType().GetMethod(onEvent, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, new object[] { e });
+            // Back in the message loop, the window takes what arrived meanwhile.
+            this.Until(() => false, 300);
+        }
+
+        /// <summary>
+        /// Clicks the graph at a point of its picture.
+        /// </summary>
+        public void ClickGraph(int x, int y)
+        {
+            this.Raise("rgbaGraph", "OnClick", new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+        }
+
+        /// <summary>
+        /// The lines the stand-in prints when the four duty cycles reach the lamp.
+        /// </summary>
+        public static string Written(int red, int green, int blue, int amber)
+        {
+            return string.Format("Kitchen_Lamp red={0}{4}Kitchen_Lamp green={1}{4}Kitchen_Lamp blue={2}{4}Kitchen_Lamp amber={3}{4}",
+                red, green, blue, amber, Environment.NewLine);
         }
 
         /// <summary>
         /// Runs the window's message loop until the condition holds or the time is up.
         /// </summary>
         /// <returns>Whether the condition holds.</returns>
-        public bool Until(Func<bool> condition, int seconds)
+        public bool Until(Func<bool> condition, int milliseconds)
         {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
+            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
             while (!condition() && DateTime.Now < end)
             {
                 Application.DoEvents();
@@ -110,7 +129,7 @@ namespace RgbaColorMixingDesktop.Tests
         {
             ComboBox list = this.Field<ComboBox>("listOfDevices");
             this.Raise("searchButton", "OnClick", EventArgs.Empty);
-            Assert.True(this.Until(() => list.Text != Constants.SearchString, 30));
+            Assert.True(this.Until(() => list.Text != Constants.SearchString, 30000));
             return list;
         }
 
