@@ -50,7 +50,16 @@ namespace RgbaColorMixingDesktop
                             this.rn4020MasterDevice = new SerialPort(portName, 115200);
                             if (this.rn4020MasterDevice != null && !this.rn4020MasterDevice.IsOpen)
                             {
-                                this.rn4020MasterDevice.Open();
+                                try
+                                {
+                                    this.rn4020MasterDevice.Open();
+                                }
+                                catch (Exception e) when (e is UnauthorizedAccessException || e is System.IO.IOException)
+                                {
+                                    // Port busy or inaccessible: try the next one.
+                                    this.rn4020MasterDevice = null;
+                                    continue;
+                                }
                                 // Print device info.
                                 this.SendCommand("GDM");
                                 Thread.Sleep(500);

@@ -9,6 +9,8 @@
 // (12 hex digits, the advertised name or nothing, the UUID of the service it hosts). One whose
 // SERVICE is Constants.ServiceUuid is an RGBA lamp with the red, green, blue and amber
 // characteristics. What reaches a lamp is printed to standard output, a line each.
+// SERIAL_PORTS_IN_USE names ports, "COM1,COM2", that another program holds: GetPortNames lists
+// them before the dongle's, and opening one is refused.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -22,6 +24,8 @@ namespace RgbaColorMixingDesktop
     class SerialPort
     {
         private const string PeripheralsVariable = "RN4020_PERIPHERALS";
+        private const string InUseVariable = "SERIAL_PORTS_IN_USE";
+        private const string DonglePort = "RN4020-stand-in";
         private const string LineEnd = "\r\n";
 
         private readonly object sync = new object();
@@ -29,6 +33,7 @@ namespace RgbaColorMixingDesktop
         private readonly Queue<KeyValuePair<double, string>> inFlight = new Queue<KeyValuePair<double, string>>();
         private readonly Queue<string> received = new Queue<string>();
         private readonly Stopwatch clock = Stopwatch.StartNew();
+        private readonly string portName;
         private double lineFreeAt = 0;
         private int unsignalled = 0;
         private bool isOpen = false;
@@ -46,6 +51,7 @@ namespace RgbaColorMixingDesktop
         /// <param name="baudRate">Line speed.</param>
         public SerialPort(string portName, int baudRate)
         {
+            this.portName = portName;
             string setting = Environment.GetEnvironmentVariable(PeripheralsVariable) ?? "";
             foreach (string entry in setting.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
             {
@@ -55,14 +61,15 @@ namespace RgbaColorMixingDesktop
         }
 
         /// <summary>
-        /// The port of the dongle, or none when RN4020_PERIPHERALS is unset.
+        /// The ports in use, then the port of the dongle unless RN4020_PERIPHERALS is unset.
         /// </summary>
         /// <returns>Port names.</returns>
         public static string[] GetPortNames()
         {
-            if (Environment.GetEnvironmentVariable(PeripheralsVariable) == null)
-                return new string[0];
-            return new[] { "RN4020-stand-in" };
+            List<string> names = (Environment.GetEnvironmentVariable(InUseVariable) ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+            if (Environment.GetEnvironmentVariable(PeripheralsVariable) != null)
+                names.Add(DonglePort);
+            return names.ToArray();
         }
 
         /// <summary>
@@ -91,10 +98,12 @@ namespace RgbaColorMixingDesktop
         }
 
         /// <summary>
-        /// Opens the port and starts the line that carries the replies.
+        /// Opens the port and starts the line that carries the replies; a port in use is refused.
         /// </summary>
         public void Open()
         {
+            if (this.portName != DonglePort)
+                throw new UnauthorizedAccessException("Access to the port '" + this.portName + "' is denied.");
             this.isOpen = true;
             Thread line = new Thread(this.Deliver);
             line.IsBackground = true;

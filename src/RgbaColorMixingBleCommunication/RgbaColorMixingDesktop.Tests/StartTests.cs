@@ -22,5 +22,26 @@ namespace RgbaColorMixingDesktop.Tests
                 Assert.Contains("Error: " + Constants.NoMasterAvailMsg + "\r\n", window.Messages);
             }
         }
+
+        /// <summary>
+        /// Job 1: a port that another program holds, listed before the dongle's, is passed over.
+        /// </summary>
+        [Fact]
+        public void APortInUseBeforeTheDongle_IsPassedOver()
+        {
+            Environment.SetEnvironmentVariable("SERIAL_PORTS_IN_USE", "COM1");
+            Environment.SetEnvironmentVariable(Window.Variable, Window.Lamp);
+            try
+            {
+                RgbaBleCommViaRN4020 communication = new RgbaBleCommViaRN4020();
+                Assert.True(communication.HasPeripheral());
+                Assert.True(communication.IsPeripheralEnabled());
+                communication.Close();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SERIAL_PORTS_IN_USE", null);
+            }
+        }
     }
 }
