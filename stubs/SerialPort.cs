@@ -2,7 +2,7 @@
 // BLE peripherals that dongle sees. It is compiled in place of the real port off Windows only
 // (see RgbaColorMixingDesktop.csproj): no machine here has the dongle, and Mono's SerialPort can
 // neither open a pseudo-terminal nor ever raise DataReceived. Declared in the program's own
-// namespace, it is found before "using System.IO.Ports", so RgbaBle_CommViaRN4020.cs is unchanged.
+// namespace, it is found before "using System.IO.Ports", so RgbaBleCommViaRN4020.cs is unchanged.
 //
 // RN4020_PERIPHERALS says what is plugged in. Unset: no dongle, and GetPortNames gives no port.
 // Set, even empty: one dongle on one port, seeing the peripherals "ADDRESS,NAME,SERVICE;..."
