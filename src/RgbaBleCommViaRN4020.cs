@@ -11,7 +11,7 @@ namespace RgbaColorMixingDesktop
     {
         private SerialPort rn4020MasterDevice = null;
         private List<BleDeviceInfo> foundDevices = null;
-        private System.Timers.Timer t = null;
+        private System.Timers.Timer scanTimer = null;
         private bool hasPeripheral = false;
         private bool bleEnabled = false;
         private bool connectedToRemoteDevice = false;
@@ -31,10 +31,10 @@ namespace RgbaColorMixingDesktop
 
                 if (this.foundDevices == null)
                     this.foundDevices = new List<BleDeviceInfo>();
-                if (this.t == null)
+                if (this.scanTimer == null)
                 {
-                    this.t = new System.Timers.Timer(10000);
-                    this.t.Elapsed += new ElapsedEventHandler(t_Elapsed);
+                    this.scanTimer = new System.Timers.Timer(10000);
+                    this.scanTimer.Elapsed += new ElapsedEventHandler(scanTimer_Elapsed);
                 }
 
                 // Initialize & configure RN4020.
@@ -128,13 +128,13 @@ namespace RgbaColorMixingDesktop
         /// </summary>
         /// <param name="sender">Object.</param>
         /// <param name="e">Event args class.</param>
-        private void t_Elapsed(object sender, ElapsedEventArgs e)
+        private void scanTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             try
             {
                 List<string> resultList = new List<string>();
 
-                this.t.Stop();
+                this.scanTimer.Stop();
                 this.rn4020MasterDevice.WriteLine("X");
 
                 foreach (BleDeviceInfo bd in foundDevices)
@@ -344,7 +344,7 @@ namespace RgbaColorMixingDesktop
                 if (this.hasPeripheral && this.bleEnabled)
                 {
                     this.SendCommand("F");
-                    this.t.Start();
+                    this.scanTimer.Start();
                     return this.commandSuccessful;
                 }
             }
@@ -460,14 +460,14 @@ namespace RgbaColorMixingDesktop
                 }
                 if (this.foundDevices != null)
                     this.foundDevices.Clear();
-                if (this.t != null)
+                if (this.scanTimer != null)
                 {
-                    this.t.Stop();
-                    this.t.Elapsed -= new ElapsedEventHandler(t_Elapsed);
-                    this.t.Close();
-                    this.t.Dispose();
+                    this.scanTimer.Stop();
+                    this.scanTimer.Elapsed -= new ElapsedEventHandler(scanTimer_Elapsed);
+                    this.scanTimer.Close();
+                    this.scanTimer.Dispose();
                 }
-                this.t = null;
+                this.scanTimer = null;
                 this.foundDevices = null;
                 this.rn4020MasterDevice = null;
             }
