@@ -33,7 +33,7 @@ namespace RgbaColorMixingDesktop
                     this.foundDevices = new List<BleDeviceInfo>();
                 if (this.scanTimer == null)
                 {
-                    this.scanTimer = new System.Timers.Timer(10000);
+                    this.scanTimer = new System.Timers.Timer(Constants.SCAN_INTERVAL);
                     this.scanTimer.Elapsed += new ElapsedEventHandler(scanTimer_Elapsed);
                 }
 
@@ -47,7 +47,7 @@ namespace RgbaColorMixingDesktop
                         foreach (string port in portNames)
                         {
                             portName = port;
-                            this.rn4020MasterDevice = new SerialPort(portName, 115200);
+                            this.rn4020MasterDevice = new SerialPort(portName, Constants.BAUD_RATE);
                             if (this.rn4020MasterDevice != null && !this.rn4020MasterDevice.IsOpen)
                             {
                                 try
@@ -61,15 +61,15 @@ namespace RgbaColorMixingDesktop
                                     continue;
                                 }
                                 // Print device info.
-                                this.SendCommand("GDM");
-                                Thread.Sleep(500);
+                                this.SendCommand(Constants.GetModel);
+                                Thread.Sleep(Constants.CMD_EXEC_TIME);
                                 if (this.rn4020MasterDevice.BytesToRead <= 0)
                                 {
                                     this.rn4020MasterDevice.Close();
                                     continue;
                                 }
                                 readBuffer = this.rn4020MasterDevice.ReadExisting();
-                                if (!string.IsNullOrWhiteSpace(readBuffer) && readBuffer.Contains("RN4020"))
+                                if (!string.IsNullOrWhiteSpace(readBuffer) && readBuffer.Contains(Constants.ModelName))
                                 {
                                     this.hasPeripheral = true;
                                     this.rn4020MasterDevice.DiscardInBuffer();
@@ -109,11 +109,11 @@ namespace RgbaColorMixingDesktop
         {
             try
             {
-                this.SendCommand("SF,1");
-                this.SendCommand("SR,80000000");
-                this.SendCommand("PZ");
-                this.SendCommand("R,1");
-                Thread.Sleep(500);
+                this.SendCommand(Constants.FactoryReset);
+                this.SendCommand(Constants.CentralDevice);
+                this.SendCommand(Constants.ClearPrivateServices);
+                this.SendCommand(Constants.RebootRN4020);
+                Thread.Sleep(Constants.CMD_EXEC_TIME);
                 this.rn4020MasterDevice.DiscardInBuffer();
                 this.rn4020MasterDevice.DiscardOutBuffer();
                 this.bleEnabled = true;
@@ -135,22 +135,22 @@ namespace RgbaColorMixingDesktop
                 List<string> resultList = new List<string>();
 
                 this.scanTimer.Stop();
-                this.rn4020MasterDevice.WriteLine("X");
+                this.rn4020MasterDevice.WriteLine(Constants.StopScan);
 
                 foreach (BleDeviceInfo bd in foundDevices)
                 {
-                    if (!string.IsNullOrWhiteSpace(bd.address) && !"00112233445566778899AABBCCDDEEFF".Equals(bd.service))
+                    if (!string.IsNullOrWhiteSpace(bd.address) && !Constants.ServiceUuid.Equals(bd.service))
                     {
                         this.serviceSupported = false;
 
-                        this.SendCommand("E,0," + bd.address);
-                        this.SendCommand("LC");
-                        Thread.Sleep(500);
+                        this.SendCommand(Constants.ConnectToDevice + bd.address);
+                        this.SendCommand(Constants.ClientServices);
+                        Thread.Sleep(Constants.CMD_EXEC_TIME);
                         if (serviceSupported)
-                            bd.service = "00112233445566778899AABBCCDDEEFF";
+                            bd.service = Constants.ServiceUuid;
                         else
-                            bd.service = "Not Supported";
-                        this.SendCommand("K");
+                            bd.service = Constants.NotSupportedMsg;
+                        this.SendCommand(Constants.DisconnectFromDevice);
                     }
                 }
 
@@ -164,7 +164,7 @@ namespace RgbaColorMixingDesktop
                         resultList.Add(bd.address);
                 }
                 if(resultList.Count() <= 0)
-                    resultList.Add("No devices found. Click Search...");
+                    resultList.Add(Constants.NoDeviceFoundError);
                 this.searchResults(resultList);
             }
             catch (Exception ex)
@@ -185,25 +185,25 @@ namespace RgbaColorMixingDesktop
                 UInt16 parsePos = 0;
                 BleDeviceInfo bd;
 
-                if (readBuffer.Contains("AOK"))
+                if (readBuffer.Contains(Constants.ResponseSuccess))
                 {
                     this.commandSuccessful = true;
                 }
-                else if (readBuffer.Contains("ERR"))
+                else if (readBuffer.Contains(Constants.ResponseFail))
                 {
                     this.commandSuccessful = false;
                 }
-                else if (readBuffer.Contains("Connected"))
+                else if (readBuffer.Contains(Constants.ConnectedToDevice))
                 {
                     this.connectedToRemoteDevice = true;
                     this.connectionState(true);
                 }
-                else if (readBuffer.Contains("Connection End"))
+                else if (readBuffer.Contains(Constants.DisconnectedFromDevice))
                 {
                     this.connectedToRemoteDevice = false;
                     this.connectionState(false);
                 }
-                else if (readBuffer.Contains("Reboot") || readBuffer.Contains("CMD"))
+                else if (readBuffer.Contains(Constants.RebootResponse) || readBuffer.Contains(Constants.RebootCmdResponse))
                 {
                     this.commandSuccessful = true;
                 }
@@ -229,13 +229,13 @@ namespace RgbaColorMixingDesktop
                         bd.name = readBuffer.Substring(15, (parsePos - 16));
                     else
                         bd.name = null;
-                    if (readBuffer.Contains("00112233445566778899AABBCCDDEEFF"))
-                        bd.service = "00112233445566778899AABBCCDDEEFF";
+                    if (readBuffer.Contains(Constants.ServiceUuid))
+                        bd.service = Constants.ServiceUuid;
                     else
                         bd.service = null;
                     this.foundDevices.Add(bd);
                 }
-                else if (readBuffer.Contains("00112233445566778899AABBCCDDEEFF"))
+                else if (readBuffer.Contains(Constants.ServiceUuid))
                 {
                     this.serviceSupported = true;
                 }
@@ -255,7 +255,7 @@ namespace RgbaColorMixingDesktop
             try
             {
                 if (!string.IsNullOrWhiteSpace(bd.service) &&
-                    !bd.service.Equals("Not Supported"))
+                    !bd.service.Equals(Constants.NotSupportedMsg))
                     return false;
                 return true;
             }
@@ -275,7 +275,7 @@ namespace RgbaColorMixingDesktop
                 if (!string.IsNullOrWhiteSpace(command))
                 {
                     this.rn4020MasterDevice.WriteLine(command);
-                    Thread.Sleep(500);
+                    Thread.Sleep(Constants.CMD_EXEC_TIME);
                 }
             }
             catch (Exception e)
@@ -297,7 +297,7 @@ namespace RgbaColorMixingDesktop
                     byte LSB = (byte)((value >> 8) & 0x00FF);
                     value = (UInt16)(((value << 8) & 0xFF00) | LSB);
                     this.rn4020MasterDevice.WriteLine(command + value.ToString("X4"));
-                    Thread.Sleep(100);
+                    Thread.Sleep(Constants.WRITE_INTERVAL);
                 }
             }
             catch (Exception e)
@@ -343,7 +343,7 @@ namespace RgbaColorMixingDesktop
                 this.foundDevices.Clear();
                 if (this.hasPeripheral && this.bleEnabled)
                 {
-                    this.SendCommand("F");
+                    this.SendCommand(Constants.StartScan);
                     this.scanTimer.Start();
                     return this.commandSuccessful;
                 }
@@ -375,8 +375,8 @@ namespace RgbaColorMixingDesktop
                 {
                     if (deviceName.Equals(bd_info.name) || deviceName.Equals(bd_info.address))
                     {
-                        this.SendCommand("E,0," + bd_info.address);
-                        Thread.Sleep(500);
+                        this.SendCommand(Constants.ConnectToDevice + bd_info.address);
+                        Thread.Sleep(Constants.CMD_EXEC_TIME);
                         break;
                     }
                 }
@@ -400,8 +400,8 @@ namespace RgbaColorMixingDesktop
                 if (!this.connectedToRemoteDevice)
                     return true;
 
-                this.SendCommand("K");
-                Thread.Sleep(500);
+                this.SendCommand(Constants.DisconnectFromDevice);
+                Thread.Sleep(Constants.CMD_EXEC_TIME);
                 return !this.connectedToRemoteDevice;
             }
             catch (Exception e)
@@ -422,10 +422,10 @@ namespace RgbaColorMixingDesktop
             try
             {
                 this.commandSuccessful = false;
-                this.WriteCharacteristic("CUWV,012301234567456789AB89ABCDEFCDEF" + ',', ((RgbaData)data).redDutyCycle);
-                this.WriteCharacteristic("CUWV,012345670123456789ABCDEF89ABCDEF" + ',', ((RgbaData)data).greenDutyCycle);
-                this.WriteCharacteristic("CUWV,ABCDEFABCDEF01234567890123456789" + ',', ((RgbaData)data).blueDutyCycle);
-                this.WriteCharacteristic("CUWV,89AB89ABCDEFCDEF0123012345674567" + ',', ((RgbaData)data).amberDutyCycle);
+                this.WriteCharacteristic(Constants.WriteData + Constants.RedUuid + ',', ((RgbaData)data).redDutyCycle);
+                this.WriteCharacteristic(Constants.WriteData + Constants.GreenUuid + ',', ((RgbaData)data).greenDutyCycle);
+                this.WriteCharacteristic(Constants.WriteData + Constants.BlueUuid + ',', ((RgbaData)data).blueDutyCycle);
+                this.WriteCharacteristic(Constants.WriteData + Constants.AmberUuid + ',', ((RgbaData)data).amberDutyCycle);
                 return this.commandSuccessful;
             }
             catch (Exception e)
@@ -451,7 +451,7 @@ namespace RgbaColorMixingDesktop
             {
                 if (this.rn4020MasterDevice != null)
                 {
-                    this.rn4020MasterDevice.WriteLine("K");
+                    this.rn4020MasterDevice.WriteLine(Constants.DisconnectFromDevice);
                     this.rn4020MasterDevice.DiscardInBuffer();
                     this.rn4020MasterDevice.DiscardOutBuffer();
                     this.rn4020MasterDevice.DataReceived -= new SerialDataReceivedEventHandler(rn4020MasterDevice_DataReceived);
