@@ -26,7 +26,6 @@ namespace RgbaColorMixingDesktop
             try
             {
                 string[] portNames;
-                string portName;
                 string readBuffer;
 
                 if (this.foundDevices == null)
@@ -46,8 +45,7 @@ namespace RgbaColorMixingDesktop
                         // Traverse all serial ports to find RN4020.
                         foreach (string port in portNames)
                         {
-                            portName = port;
-                            this.rn4020MasterDevice = new SerialPort(portName, Constants.BAUD_RATE);
+                            this.rn4020MasterDevice = new SerialPort(port, Constants.BAUD_RATE);
                             if (this.rn4020MasterDevice != null && !this.rn4020MasterDevice.IsOpen)
                             {
                                 try
