@@ -20,7 +20,7 @@ namespace RgbaColorMixingDesktop
         public RgbaCalculation()
         {
             // Max standard range of duty cycle, 65535.
-            this.maxDutyCycle = (int)Math.Pow(2, 16) - 1;
+            this.maxDutyCycle = (int)Math.Pow(2, Constants.MAX_PWM_BITS) - 1;
             // Standardized Area, we use RGB triangle, custom defined chromaticity.
             this.areaRgbTriangle = Math.Abs(-0.1944f) * UINT16_MAX;
             // Standardized Area, we use RGA triangle, custom defined chromaticity.
@@ -78,7 +78,7 @@ namespace RgbaColorMixingDesktop
         {
             try
             {
-                maxDutyCycle = percentDutyCycle * ((int)Math.Pow(2, 16) - 1) / MAX_PERCENT_BRIGHTNESS;
+                maxDutyCycle = percentDutyCycle * ((int)Math.Pow(2, Constants.MAX_PWM_BITS) - 1) / MAX_PERCENT_BRIGHTNESS;
                 data.redDutyCycle = (ushort)(r * maxDutyCycle);
                 data.greenDutyCycle = (ushort)(g * maxDutyCycle);
                 data.blueDutyCycle = (ushort)(b * maxDutyCycle);
@@ -188,12 +188,12 @@ namespace RgbaColorMixingDesktop
                 */
                 // Area of Triangle.
                 // https://www.mathsisfun.com/geometry/triangle-area.html
-                Area = Math.Abs((Px * 0.48f + 0.1f * (0.28f - Py) +
-                    0.68f * (Py - 0.76f)) / 2.0f);
-                Area += Math.Abs((Px * 0.24f + 0.68f * (0.04f - Py) +
-                    0.16f * (Py - 0.28f)) / 2.0f);
-                Area += Math.Abs((Px * -0.72f + 0.16f * (0.76f - Py) +
-                    0.1f * (Py - 0.04f)) / 2.0f);
+                Area = Math.Abs((Px * 0.48f + Constants.Gx * (Constants.Ry - Py) +
+                    Constants.Rx * (Py - Constants.Gy)) / 2.0f);
+                Area += Math.Abs((Px * 0.24f + Constants.Rx * (Constants.By - Py) +
+                    Constants.Bx * (Py - Constants.Ry)) / 2.0f);
+                Area += Math.Abs((Px * -0.72f + Constants.Bx * (Constants.Gy - Py) +
+                    Constants.Gx * (Py - Constants.By)) / 2.0f);
                 Area *= UINT16_MAX;
                 if ((int)Area == (int)this.areaRgbTriangle)
                     return 1;
@@ -214,12 +214,12 @@ namespace RgbaColorMixingDesktop
                 */
                 // Area of Triangle.
                 // https://www.mathsisfun.com/geometry/triangle-area.html
-                Area = Math.Abs((Px * 0.48f + 0.1f * (0.28f - Py) +
-                    0.68f * (Py - 0.76f)) / 2.0f);
-                Area += Math.Abs((Px * -0.30f + 0.68f * (0.58f - Py) +
-                    0.38f * (Py - 0.28f)) / 2.0f);
-                Area += Math.Abs((Px * -0.18f + 0.38f * (0.76f - Py) +
-                    0.1f * (Py - 0.58f)) / 2.0f);
+                Area = Math.Abs((Px * 0.48f + Constants.Gx * (Constants.Ry - Py) +
+                    Constants.Rx * (Py - Constants.Gy)) / 2.0f);
+                Area += Math.Abs((Px * -0.30f + Constants.Rx * (Constants.Ay - Py) +
+                    Constants.Ax * (Py - Constants.Ry)) / 2.0f);
+                Area += Math.Abs((Px * -0.18f + Constants.Ax * (Constants.Gy - Py) +
+                    Constants.Gx * (Py - Constants.Ay)) / 2.0f);
                 Area *= UINT16_MAX;
                 if ((int)Area == (int)this.areaRgaTriangle)
                     return 2;
