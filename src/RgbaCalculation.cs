@@ -119,9 +119,9 @@ namespace RgbaColorMixingDesktop
                             g = (float)output.V1;
                             b = (float)output.V2;
                             a = 0;
-                            data.redDutyCycle = (ushort)(output.V0 * (float)(maxDutyCycle));
-                            data.greenDutyCycle = (ushort)(output.V1 * (float)(maxDutyCycle));
-                            data.blueDutyCycle = (ushort)(output.V2 * (float)(maxDutyCycle));
+                            data.redDutyCycle = (ushort)(output.V0 * maxDutyCycle);
+                            data.greenDutyCycle = (ushort)(output.V1 * maxDutyCycle);
+                            data.blueDutyCycle = (ushort)(output.V2 * maxDutyCycle);
                             data.amberDutyCycle = 0;
 
                             OverflowUnderflowCheck();
@@ -141,10 +141,10 @@ namespace RgbaColorMixingDesktop
                             g = (float)output.V1;
                             b = 0;
                             a = (float)output.V2;
-                            data.redDutyCycle = (ushort)(output.V0 * (float)(maxDutyCycle));
-                            data.greenDutyCycle = (ushort)(output.V1 * (float)(maxDutyCycle));
+                            data.redDutyCycle = (ushort)(output.V0 * maxDutyCycle);
+                            data.greenDutyCycle = (ushort)(output.V1 * maxDutyCycle);
                             data.blueDutyCycle = 0;
-                            data.amberDutyCycle = (ushort)(output.V2 * (float)(maxDutyCycle));
+                            data.amberDutyCycle = (ushort)(output.V2 * maxDutyCycle);
 
                             OverflowUnderflowCheck();
                             return true;
